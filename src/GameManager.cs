@@ -970,7 +970,7 @@ public class GameManager : MonoBehaviour
     }
     public void OpenHaggleMenu()
     {
-        MyOwner.GetComponent<PlayerNetwork>().ResetClientRPC();
+        MyOwner.GetComponent<PlayerNetwork>().ResetClientRPC(0);
         ruleRoundValue = HostPlayer.GetComponent<HostGameManager>().RuleRound.Value;
         RuleTXT.text = RulesText[ruleRoundValue];
         if (ruleRoundValue == 1){

@@ -266,7 +266,7 @@ namespace Kart{
                 };
                 string playerId = AuthenticationService.Instance.PlayerId;
 
-                await LobbyService.Instance.UpdatePlayerAsync("lobbyId",playerId, updateOptions);
+                await LobbyService.Instance.UpdatePlayerAsync(currentLobby.Id,playerId, updateOptions);
 
             }catch(LobbyServiceException e){
                 Debug.Log(e);
