@@ -225,11 +225,12 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public readonly Dictionary<int, float> floats = new Dictionary<int, float>();
+        /// <summary>Stand-in only: the values set, by property name.</summary>
+        public readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
         public void SetFloat(int nameID, float value)
         {
-            floats[nameID] = value;
+            floats[Shader.properties[nameID]] = value;
         }
     }
 

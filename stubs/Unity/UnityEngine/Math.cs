@@ -59,7 +59,13 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return FormattableString.Invariant($"({x:0.##}, {y:0.##}, {z:0.##})");
+            return FormattableString.Invariant($"({Shown(x):0.##}, {Shown(y):0.##}, {Shown(z):0.##})");
+        }
+
+        /// <summary>What rounds to zero shows as 0, not -0.</summary>
+        private static float Shown(float f)
+        {
+            return MathF.Abs(f) < 0.005f ? 0f : f;
         }
     }
 
