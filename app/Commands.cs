@@ -28,12 +28,13 @@ public sealed class Commands
         get { return Time.time >= busyUntil; }
     }
 
-    /// <summary>Starts the game as the engine does: a first frame loads the scene "Menu".</summary>
+    /// <summary>Starts the game as the engine does: a first frame loads the scene "Menu", a second starts its scripts.</summary>
     public static void StartGame()
     {
         Engine.Reset();
         Engine.AddScene("Menu", MenuScene.Build);
         SceneManager.LoadScene("Menu");
+        Engine.Step(0);
         Engine.Step(0);
     }
 

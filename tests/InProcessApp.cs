@@ -1,4 +1,5 @@
-// The app's scene and commands run in the test's process, in frames of a sixtieth of a second.
+// The app's scene and commands run in the test's process, in frames of a sixtieth of a second, with a stand-in folder of its own.
+using System;
 using System.IO;
 
 internal sealed class InProcessApp
@@ -8,6 +9,7 @@ internal sealed class InProcessApp
 
     public InProcessApp()
     {
+        Environment.SetEnvironmentVariable("UNITY_STANDIN_DIR", AppProcess.NewStandInDir());
         Commands.StartGame();
         commands = new Commands(Output);
     }

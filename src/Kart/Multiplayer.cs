@@ -202,6 +202,7 @@ namespace Kart{
                 NetworkManager.Singleton.StartClient();
             }catch(LobbyServiceException e){
                 Debug.LogError("Failed to quick join lobby: " + e.Message);
+                throw;
             }
         }
 

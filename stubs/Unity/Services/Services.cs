@@ -1,9 +1,16 @@
-// Stand-in for the Unity Gaming Services (Core, Authentication, Lobby, Relay): the types the game names. Their work comes with the issue "Multiplayer".
+// Stand-in for the Unity Gaming Services (Core, Authentication, Lobby, Relay): a plain sign-in and game server, shared by the app processes of this machine through files in UNITY_STANDIN_DIR.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.Json;
 using System.Threading.Tasks;
-using Unity.Netcode;
+using UnityEngine;
+using Unity.Services.Lobbies;
 using Unity.Services.Lobbies.Models;
+using Unity.Services.Relay;
 using Unity.Services.Relay.Models;
 
 namespace Unity.Services.Core
@@ -11,28 +18,28 @@ namespace Unity.Services.Core
     public enum ServicesInitializationState
     {
         Uninitialized,
-        Initializing,
         Initialized
     }
 
     public class InitializationOptions
     {
+        internal string profile = "default";
+
         public InitializationOptions SetProfile(string profile)
         {
-            throw Missing.Issue();
+            this.profile = profile;
+            return this;
         }
     }
 
     public static class UnityServices
     {
-        public static ServicesInitializationState State
-        {
-            get { throw Missing.Issue(); }
-        }
+        public static ServicesInitializationState State { get; private set; }
 
         public static Task InitializeAsync(InitializationOptions options)
         {
-            throw Missing.Issue();
+            State = ServicesInitializationState.Initialized;
+            return Task.CompletedTask;
         }
     }
 }
@@ -41,27 +48,22 @@ namespace Unity.Services.Authentication
 {
     public class AuthenticationService
     {
-        public static AuthenticationService Instance
-        {
-            get { throw Missing.Issue(); }
-        }
+        public static AuthenticationService Instance { get; } = new AuthenticationService();
 
         public event Action SignedIn;
 
         public bool IsSignedIn
         {
-            get { throw Missing.Issue(); }
+            get { return PlayerId != null; }
         }
 
-        public string PlayerId
-        {
-            get { throw Missing.Issue(); }
-        }
+        public string PlayerId { get; private set; }
 
         public Task SignInAnonymouslyAsync()
         {
+            PlayerId = Guid.NewGuid().ToString("N");
             SignedIn?.Invoke();
-            throw Missing.Issue();
+            return Task.CompletedTask;
         }
     }
 }
@@ -89,8 +91,7 @@ namespace Unity.Services.Lobbies.Models
         public enum VisibilityOptions
         {
             Public,
-            Member,
-            Private
+            Member
         }
 
         public DataObject(VisibilityOptions visibility, string value)
@@ -99,8 +100,8 @@ namespace Unity.Services.Lobbies.Models
             Value = value;
         }
 
-        public VisibilityOptions Visibility;
-        public string Value;
+        public VisibilityOptions Visibility { get; }
+        public string Value { get; }
     }
 
     public class PlayerDataObject
@@ -108,7 +109,6 @@ namespace Unity.Services.Lobbies.Models
         public enum VisibilityOptions
         {
             Public,
-            Member,
             Private
         }
 
@@ -118,8 +118,8 @@ namespace Unity.Services.Lobbies.Models
             Value = value;
         }
 
-        public VisibilityOptions Visibility;
-        public string Value;
+        public VisibilityOptions Visibility { get; }
+        public string Value { get; }
     }
 
     public class QueryResponse
@@ -130,6 +130,8 @@ namespace Unity.Services.Lobbies.Models
 
 namespace Unity.Services.Lobbies
 {
+    using Unity.Services.Authentication;
+
     public class CreateLobbyOptions
     {
         public bool IsPrivate;
@@ -154,54 +156,179 @@ namespace Unity.Services.Lobbies
 
     public class LobbyService
     {
-        public static LobbyService Instance
+        /// <summary>A lobby is listed while its last heartbeat or update is younger than this.</summary>
+        private static readonly TimeSpan Fresh = TimeSpan.FromSeconds(30);
+
+        public static LobbyService Instance { get; } = new LobbyService();
+
+        private static string Me
         {
-            get { throw Missing.Issue(); }
+            get { return AuthenticationService.Instance.PlayerId; }
         }
 
         public Task<Lobby> CreateLobbyAsync(string lobbyName, int maxPlayers, CreateLobbyOptions options)
         {
-            throw Missing.Issue();
+            return Store.Change<Lobby>(lobbies =>
+            {
+                Stored lobby = new Stored
+                {
+                    Lobby = new Lobby { Id = Guid.NewGuid().ToString("N"), Name = lobbyName, LobbyCode = StandIn.Code(), MaxPlayers = maxPlayers },
+                    IsPrivate = options?.IsPrivate ?? false,
+                    Beat = DateTime.UtcNow
+                };
+                lobby.Lobby.Players.Add(new Player { Id = Me });
+                lobbies.Add(lobby);
+                return lobby.Lobby;
+            });
         }
 
         public Task<Lobby> UpdateLobbyAsync(string lobbyId, UpdateLobbyOptions options)
         {
-            throw Missing.Issue();
+            return Change(lobbyId, (all, lobby) =>
+            {
+                foreach (KeyValuePair<string, DataObject> item in options.Data ?? new Dictionary<string, DataObject>())
+                {
+                    lobby.Lobby.Data[item.Key] = item.Value;
+                }
+                lobby.Beat = DateTime.UtcNow;
+                return lobby.Lobby;
+            });
         }
 
         public Task<QueryResponse> QueryLobbiesAsync()
         {
-            throw Missing.Issue();
+            return Store.Change(lobbies => new QueryResponse { Results = Open(lobbies).Select(l => Shown(l.Lobby)).ToList() });
         }
 
         public Task<Lobby> QuickJoinLobbyAsync()
         {
-            throw Missing.Issue();
+            return Store.Change(lobbies =>
+            {
+                Stored lobby = Open(lobbies).FirstOrDefault(l => l.Lobby.Players.Count < l.Lobby.MaxPlayers);
+                if (lobby == null)
+                {
+                    throw new LobbyServiceException("No lobby is open to quick join");
+                }
+                return Join(lobby);
+            });
         }
 
         public Task<Lobby> JoinLobbyByIdAsync(string lobbyId)
         {
-            throw Missing.Issue();
+            return Change(lobbyId, (all, lobby) =>
+            {
+                if (lobby.Lobby.Players.Count >= lobby.Lobby.MaxPlayers)
+                {
+                    throw new LobbyServiceException("Lobby " + lobbyId + " is full");
+                }
+                return Join(lobby);
+            });
         }
 
         public Task RemovePlayerAsync(string lobbyId, string playerId)
         {
-            throw Missing.Issue();
+            return Change(lobbyId, (all, lobby) => lobby.Lobby.Players.RemoveAll(p => p.Id == playerId));
         }
 
         public Task DeleteLobbyAsync(string lobbyId)
         {
-            throw Missing.Issue();
+            return Change(lobbyId, (all, lobby) => all.Remove(lobby));
         }
 
         public Task<Lobby> UpdatePlayerAsync(string lobbyId, string playerId, UpdatePlayerOptions options)
         {
-            throw Missing.Issue();
+            return Change(lobbyId, (all, lobby) =>
+            {
+                Player player = lobby.Lobby.Players.FirstOrDefault(p => p.Id == playerId);
+                if (player == null)
+                {
+                    throw new LobbyServiceException("Player " + playerId + " is not in lobby " + lobbyId);
+                }
+                foreach (KeyValuePair<string, PlayerDataObject> item in options.Data)
+                {
+                    player.Data[item.Key] = item.Value;
+                }
+                lobby.Beat = DateTime.UtcNow;
+                return lobby.Lobby;
+            });
         }
 
         public Task SendHeartbeatPingAsync(string lobbyId)
         {
-            throw Missing.Issue();
+            return Change(lobbyId, (all, lobby) => lobby.Beat = DateTime.UtcNow);
+        }
+
+        private static Task<T> Change<T>(string lobbyId, Func<List<Stored>, Stored, T> change)
+        {
+            return Store.Change(lobbies =>
+            {
+                Stored lobby = lobbies.FirstOrDefault(l => l.Lobby.Id == lobbyId);
+                if (lobby == null)
+                {
+                    throw new LobbyServiceException("Lobby " + lobbyId + " not found");
+                }
+                return change(lobbies, lobby);
+            });
+        }
+
+        private static IEnumerable<Stored> Open(List<Stored> lobbies)
+        {
+            return lobbies.Where(l => !l.IsPrivate && DateTime.UtcNow - l.Beat < Fresh);
+        }
+
+        private static Lobby Join(Stored lobby)
+        {
+            if (!lobby.Lobby.Players.Any(p => p.Id == Me))
+            {
+                lobby.Lobby.Players.Add(new Player { Id = Me });
+            }
+            return lobby.Lobby;
+        }
+
+        /// <summary>A lobby as one who is not in it sees it: member data and private player data left out.</summary>
+        private static Lobby Shown(Lobby lobby)
+        {
+            return new Lobby
+            {
+                Id = lobby.Id,
+                Name = lobby.Name,
+                LobbyCode = lobby.LobbyCode,
+                MaxPlayers = lobby.MaxPlayers,
+                Players = lobby.Players.Select(p => new Player { Id = p.Id, Data = p.Data.Where(d => d.Value.Visibility == PlayerDataObject.VisibilityOptions.Public).ToDictionary(d => d.Key, d => d.Value) }).ToList(),
+                Data = lobby.Data.Where(d => d.Value.Visibility == DataObject.VisibilityOptions.Public).ToDictionary(d => d.Key, d => d.Value)
+            };
+        }
+
+        internal sealed class Stored
+        {
+            public Lobby Lobby { get; set; }
+            public bool IsPrivate { get; set; }
+            public DateTime Beat { get; set; }
+        }
+
+        /// <summary>The lobbies of every app process of the machine, in one file, changed under a lock file.</summary>
+        private static class Store
+        {
+            private static readonly JsonSerializerOptions Json = new JsonSerializerOptions { IncludeFields = true };
+
+            public static Task<T> Change<T>(Func<List<Stored>, T> change)
+            {
+                string path = Path.Combine(StandIn.Directory, "lobbies.json");
+                try
+                {
+                    using (StandIn.Lock("lobbies"))
+                    {
+                        List<Stored> lobbies = File.Exists(path) ? JsonSerializer.Deserialize<List<Stored>>(File.ReadAllText(path), Json) : new List<Stored>();
+                        T result = change(lobbies);
+                        File.WriteAllText(path, JsonSerializer.Serialize(lobbies, Json));
+                        return Task.FromResult(JsonSerializer.Deserialize<T>(JsonSerializer.Serialize(result, Json), Json));
+                    }
+                }
+                catch (LobbyServiceException e)
+                {
+                    return Task.FromException<T>(e);
+                }
+            }
         }
     }
 
@@ -219,10 +346,12 @@ namespace Unity.Services.Relay.Models
     public class Allocation
     {
         public Guid AllocationId;
+        internal int port;
     }
 
     public class JoinAllocation
     {
+        internal int port;
     }
 }
 
@@ -237,24 +366,42 @@ namespace Unity.Services.Relay
 
     public class RelayService
     {
-        public static RelayService Instance
-        {
-            get { throw Missing.Issue(); }
-        }
+        public static RelayService Instance { get; } = new RelayService();
 
+        private readonly Dictionary<Guid, int> allocations = new Dictionary<Guid, int>();
+
+        /// <summary>An allocation is a free loopback port, where the host will listen.</summary>
         public Task<Allocation> CreateAllocationAsync(int maxConnections)
         {
-            throw Missing.Issue();
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Allocation allocation = new Allocation { AllocationId = Guid.NewGuid(), port = port };
+            allocations[allocation.AllocationId] = port;
+            return Task.FromResult(allocation);
         }
 
         public Task<string> GetJoinCodeAsync(Guid allocationId)
         {
-            throw Missing.Issue();
+            if (!allocations.TryGetValue(allocationId, out int port))
+            {
+                return Task.FromException<string>(new RelayServiceException("Allocation " + allocationId + " not found"));
+            }
+            string code = StandIn.Code();
+            Directory.CreateDirectory(Path.Combine(StandIn.Directory, "relay"));
+            File.WriteAllText(Path.Combine(StandIn.Directory, "relay", code), port.ToString());
+            return Task.FromResult(code);
         }
 
         public Task<JoinAllocation> JoinAllocationAsync(string joinCode)
         {
-            throw Missing.Issue();
+            string path = Path.Combine(StandIn.Directory, "relay", joinCode ?? "");
+            if (string.IsNullOrEmpty(joinCode) || !File.Exists(path))
+            {
+                return Task.FromException<JoinAllocation>(new RelayServiceException("Join code " + joinCode + " not found"));
+            }
+            return Task.FromResult(new JoinAllocation { port = int.Parse(File.ReadAllText(path)) });
         }
     }
 }

@@ -166,6 +166,34 @@ namespace UnityEngine
                 return dir;
             }
         }
+
+        /// <summary>Holds the named lock file of the folder until disposed; other processes wait for it.</summary>
+        public static IDisposable Lock(string name)
+        {
+            string path = Path.Combine(Directory, name + ".lock");
+            for (int tries = 0; ; tries++)
+            {
+                try
+                {
+                    return new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
+                }
+                catch (IOException) when (tries < 500)
+                {
+                    System.Threading.Thread.Sleep(10);
+                }
+            }
+        }
+
+        /// <summary>Six random capital letters: a lobby code or a join code.</summary>
+        public static string Code()
+        {
+            char[] code = new char[6];
+            for (int i = 0; i < code.Length; i++)
+            {
+                code[i] = (char)('A' + System.Random.Shared.Next(26));
+            }
+            return new string(code);
+        }
     }
 
     public class Sprite : Object
