@@ -125,7 +125,7 @@ public sealed class Commands
             line.Append(" \"").Append(text.text).Append('"');
             if (text.shownMesh != null)
             {
-                line.Append(" wave=").Append(string.Join(" ", text.shownMesh.vertices.Where((v, i) => i % 4 == 0).Select(v => v.y.ToString("0.#", CultureInfo.InvariantCulture))));
+                line.Append(" wave=").Append(string.Join(" ", text.shownMesh.vertices.Where((v, i) => i % 4 == 0).Select(v => (v.y + 0f).ToString("0.#", CultureInfo.InvariantCulture))));
             }
         }
         TMP_InputField field = go.GetComponent<TMP_InputField>();
@@ -146,6 +146,10 @@ public sealed class Commands
         {
             line.Append(button.interactable ? " button" : " button not interactable");
         }
+        if (go.transform is RectTransform rect && (rect.anchoredPosition.x != 0 || rect.anchoredPosition.y != 0))
+        {
+            line.Append(" at=").Append(rect.anchoredPosition);
+        }
         if (!(go.transform is RectTransform))
         {
             line.Append(" position=").Append(go.transform.position).Append(" rotation=").Append(go.transform.eulerAngles);
@@ -158,7 +162,7 @@ public sealed class Commands
         {
             foreach (var value in renderer.material.floats)
             {
-                line.Append(' ').Append(value.Key).Append('=').Append(value.Value.ToString("0.###", CultureInfo.InvariantCulture));
+                line.Append(' ').Append(value.Key).Append('=').Append((value.Value + 0f).ToString("0.###", CultureInfo.InvariantCulture));
             }
         }
         output.WriteLine(line);

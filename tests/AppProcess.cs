@@ -72,22 +72,49 @@ internal sealed class AppProcess : IDisposable
         }
     }
 
-    /// <summary>Types `show NAME` until the shown text holds <paramref name="text"/>.</summary>
-    public void WaitToSee(string name, string text, double seconds = 20)
+    /// <summary>What `show NAME` prints now.</summary>
+    public string Show(string name)
+    {
+        Type("show " + name, "show ~end");
+        WaitFor("no active object named ~end");
+        string shown = Output[mark..];
+        return shown[..shown.IndexOf("no active object named ~end", StringComparison.Ordinal)];
+    }
+
+    /// <summary>Shows NAME until the shown text holds <paramref name="text"/> (and passes <paramref name="check"/>).</summary>
+    public string WaitToSee(string name, string text, double seconds = 20, Func<string, bool> check = null)
     {
         Stopwatch clock = Stopwatch.StartNew();
-        while (true)
+        string shown;
+        while (!(shown = Show(name)).Contains(text, StringComparison.Ordinal) || (check != null && !check(shown)))
         {
-            Type("show " + name, "wait 0.2");
-            try
+            if (clock.Elapsed.TotalSeconds > seconds)
             {
-                WaitFor(text, 0.5);
-                return;
+                throw new TimeoutException("No \"" + text + "\" in:\n" + shown);
             }
-            catch (TimeoutException) when (clock.Elapsed.TotalSeconds < seconds)
-            {
-            }
+            Thread.Sleep(200);
         }
+        return shown;
+    }
+
+    /// <summary>An app whose player has created a room.</summary>
+    public static AppProcess Host(string dir, string name)
+    {
+        AppProcess host = new AppProcess(dir);
+        host.Type("type name " + name, "click createLobbyButton");
+        host.WaitToSee("roomName", "roomName \"" + name + "'s room\"");
+        return host;
+    }
+
+    /// <summary>An app whose player has joined the listed room with the row's button.</summary>
+    public static AppProcess Guest(string dir, string name)
+    {
+        AppProcess guest = new AppProcess(dir);
+        guest.Type("type name " + name, "click reloadLobbyButton");
+        guest.WaitToSee("lobbyTransform", "joinLobbyButton");
+        guest.Type("click joinLobbyButton");
+        guest.WaitToSee("PlayerCanvas", "playerNumberTXT \"2\"");
+        return guest;
     }
 
     public void Dispose()

@@ -1,8 +1,9 @@
 // The app's scene and commands run in the test's process, in frames of a sixtieth of a second, with a stand-in folder of its own.
 using System;
 using System.IO;
+using Unity.Netcode;
 
-internal sealed class InProcessApp
+internal sealed class InProcessApp : IDisposable
 {
     private const float FrameTime = 1f / 60f;
     private readonly Commands commands;
@@ -25,6 +26,25 @@ internal sealed class InProcessApp
             commands.Frame(FrameTime, line);
         }
         Settle();
+    }
+
+    /// <summary>Alice hosts a room alone and launches the game.</summary>
+    public static InProcessApp HostAlone()
+    {
+        InProcessApp app = new InProcessApp();
+        app.Run("type name Alice", "click createLobbyButton", "wait 0.2", "click LaunchButton", "wait 0.2");
+        return app;
+    }
+
+    public GameManager GM
+    {
+        get { return UnityEngine.GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>(); }
+    }
+
+    /// <summary>Ends the network session, if the test started one.</summary>
+    public void Dispose()
+    {
+        NetworkManager.Singleton?.Shutdown();
     }
 
     private void Settle()

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading;
 using Kart;
 using TMPro;
-using Unity.Netcode;
 using Unity.Services.Lobbies;
 using Unity.Services.Lobbies.Models;
 using UnityEngine;
@@ -15,20 +14,12 @@ public class OnlineMenuTests
 
     private AppProcess Host(string name)
     {
-        AppProcess host = new AppProcess(dir);
-        host.Type("type name " + name, "click createLobbyButton");
-        host.WaitToSee("roomName", "roomName \"" + name + "'s room\"");
-        return host;
+        return AppProcess.Host(dir, name);
     }
 
     private AppProcess Guest(string name)
     {
-        AppProcess guest = new AppProcess(dir);
-        guest.Type("type name " + name, "click reloadLobbyButton");
-        guest.WaitToSee("lobbyTransform", "joinLobbyButton");
-        guest.Type("click joinLobbyButton");
-        guest.WaitToSee("PlayerCanvas", "playerNumberTXT \"2\"");
-        return guest;
+        return AppProcess.Guest(dir, name);
     }
 
     [Fact]
@@ -114,20 +105,19 @@ public class OnlineMenuTests
     [Fact]
     public void Job10_DeleteLobby()
     {
-        InProcessApp app = new InProcessApp();
+        using InProcessApp app = new InProcessApp();
         app.Run("type name Alice", "click createLobbyButton");
         Assert.Single(LobbyService.Instance.QueryLobbiesAsync().Result.Results);
 
         Multiplayer.Instance.deletLoby();
 
         Assert.Empty(LobbyService.Instance.QueryLobbiesAsync().Result.Results);
-        NetworkManager.Singleton.Shutdown();
     }
 
     [Fact]
     public void Job11_UpdatePlayerData()
     {
-        InProcessApp app = new InProcessApp();
+        using InProcessApp app = new InProcessApp();
         app.Run("type name Alice", "click createLobbyButton");
 
         Multiplayer.Instance.refreshdatat();
@@ -135,7 +125,6 @@ public class OnlineMenuTests
         Player me = LobbyService.Instance.QueryLobbiesAsync().Result.Results.Single().Players.Single();
         Assert.Equal("new data value", me.Data["new data key"].Value);
         Assert.False(me.Data.ContainsKey("existing data key"));
-        NetworkManager.Singleton.Shutdown();
     }
 
     [Fact]
@@ -158,7 +147,7 @@ public class OnlineMenuTests
     [Fact]
     public void Job13_GameMode()
     {
-        InProcessApp app = new InProcessApp();
+        using InProcessApp app = new InProcessApp();
         app.Run("type name Alice", "click createLobbyButton", "wait 0.2", "click ModeButton");
         TMP_Text label = GameObject.Find("ModeButton").GetComponentInChildren<TMP_Text>();
         Assert.Equal("Custom rules", label.text);
@@ -167,6 +156,5 @@ public class OnlineMenuTests
         Assert.Equal("Random", label.text);
         app.Run("click ModeButton");
         Assert.Equal("Classic", label.text);
-        NetworkManager.Singleton.Shutdown();
     }
 }

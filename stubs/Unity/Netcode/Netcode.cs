@@ -67,7 +67,7 @@ namespace Unity.Netcode
                 }
                 if (Set(value) && behaviour != null && behaviour.spawned)
                 {
-                    behaviour.manager.SendVariable(behaviour, index, Write());
+                    behaviour.manager.MarkDirty(behaviour, index);
                 }
             }
         }
@@ -260,6 +260,7 @@ namespace Unity.Netcode
         private readonly ConcurrentQueue<(Peer peer, Message message)> inbox = new ConcurrentQueue<(Peer, Message)>();
         private readonly List<Peer> peers = new List<Peer>();
         private readonly SortedDictionary<int, GameObject> objects = new SortedDictionary<int, GameObject>();
+        private readonly List<(NetworkBehaviour behaviour, int index)> dirty = new List<(NetworkBehaviour, int)>();
         private TcpListener listener;
         private int nextObjectId;
         private ulong nextClientId;
@@ -271,6 +272,13 @@ namespace Unity.Netcode
                 if (Singleton)
                 {
                     Singleton.Pump();
+                }
+            };
+            Engine.AfterFrame += () =>
+            {
+                if (Singleton)
+                {
+                    Singleton.SendDirty();
                 }
             };
         }
@@ -370,9 +378,26 @@ namespace Unity.Netcode
             objects.Clear();
         }
 
-        internal void SendVariable(NetworkBehaviour behaviour, int index, string value)
+        /// <summary>A changed variable goes out at the end of the frame, after the rpcs of the frame, as Netcode's tick sends it.</summary>
+        internal void MarkDirty(NetworkBehaviour behaviour, int index)
         {
-            Send(new Message { Kind = "var", Object = behaviour.objectId, Behaviour = behaviour.index, Variable = index, Values = new[] { value } }, null);
+            if (!dirty.Contains((behaviour, index)))
+            {
+                dirty.Add((behaviour, index));
+            }
+        }
+
+        private void SendDirty()
+        {
+            foreach ((NetworkBehaviour behaviour, int index) in dirty)
+            {
+                if (IsListening && behaviour)
+                {
+                    string value = behaviour.Variables()[index].Write();
+                    Send(new Message { Kind = "var", Object = behaviour.objectId, Behaviour = behaviour.index, Variable = index, Values = new[] { value } }, null);
+                }
+            }
+            dirty.Clear();
         }
 
         /// <summary>The host sends to every client but <paramref name="except"/>; a client sends to the host.</summary>

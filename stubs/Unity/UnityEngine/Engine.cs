@@ -29,6 +29,9 @@ namespace UnityEngine
         /// <summary>Run on the main thread at the start of every frame, before input (network messages).</summary>
         internal static event Action BeforeFrame;
 
+        /// <summary>Run on the main thread after LateUpdate (the network tick's sends).</summary>
+        internal static event Action AfterFrame;
+
         /// <summary>Each object of the scene, in creation order.</summary>
         public static IReadOnlyList<GameObject> Objects
         {
@@ -96,6 +99,7 @@ namespace UnityEngine
                     }
                 }
                 Send("LateUpdate");
+                AfterFrame?.Invoke();
                 DestroyPending();
                 LoadPendingScene();
                 Input.EndFrame();

@@ -63,7 +63,7 @@ namespace UnityEngine
         }
 
         /// <summary>What rounds to zero shows as 0, not -0.</summary>
-        private static float Shown(float f)
+        internal static float Shown(float f)
         {
             return MathF.Abs(f) < 0.005f ? 0f : f;
         }
@@ -97,7 +97,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return FormattableString.Invariant($"({x:0.##}, {y:0.##})");
+            return FormattableString.Invariant($"({Vector3.Shown(x):0.##}, {Vector3.Shown(y):0.##})");
         }
     }
 
