@@ -249,6 +249,10 @@ public class HostGameManager : NetworkBehaviour
         else
         {
             CurrentTurn.Value = 11;//on arrete le tour en faissant revenir le tampon au premier joueur (ce qui active la vérification des sée joueur)
+            while (PlayersGameObejct[CurrentTurn.Value - 11].GetComponent<PlayerNetwork>().NumberOfDice.Value <= 0 && CurrentTurn.Value - 10 < PlayersGameObejct.Length)
+            {
+                CurrentTurn.Value = CurrentTurn.Value + 1;
+            }
         }
     }
     [ClientRpc]
@@ -278,6 +282,10 @@ public class HostGameManager : NetworkBehaviour
         else
         {
             CurrentTurn.Value = 11;//on arrete le tour en faissant revenir le tampon au premier joueur (ce qui active la vérification des sée joueur)
+            while (PlayersGameObejct[CurrentTurn.Value - 11].GetComponent<PlayerNetwork>().NumberOfDice.Value <= 0 && CurrentTurn.Value - 10 < PlayersGameObejct.Length)
+            {
+                CurrentTurn.Value = CurrentTurn.Value + 1;
+            }
         }
     }
     [ServerRpc(RequireOwnership = false)]
