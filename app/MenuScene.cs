@@ -167,7 +167,7 @@ public static class MenuScene
         DiceBoxOpen diceBox = Ui<DiceBoxOpen>("DiceBox", haggle);
         diceBox.GM = gm;
         diceBox.lockGO = Ui("lockGO", diceBox.transform);
-        diceBox.gameObject.AddComponent<Button>().onClick.AddListener(diceBox.ToggleVolet);
+        diceBox.gameObject.AddComponent<Button>().onClick.AddPersistentListener(diceBox.ToggleVolet);
         gm.OutbidBox = Ui<VoletDeplacement>("OutbidBox", haggle);
         gm.OutbidBox.volet = (RectTransform)gm.OutbidBox.transform;
         gm.OutbidBox.pointA = new Vector2(0, -100);
@@ -359,7 +359,7 @@ public static class MenuScene
         button.gameObject.AddComponent<Image>();
         if (onClick != null)
         {
-            button.onClick.AddListener(onClick);
+            button.onClick.AddPersistentListener(onClick);
         }
         return button;
     }

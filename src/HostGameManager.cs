@@ -447,6 +447,12 @@ public class HostGameManager : NetworkBehaviour
             }
         }
 
+        // No vote counted (a vote for Classic is a 0): the round is Classic
+        if (voteCounts.Count == 0)
+        {
+            return 0;
+        }
+
         // Find the vote(s) with the highest count
         int maxCount = voteCounts.Values.Max();
         List<int> mostVoted = voteCounts.Where(pair => pair.Value == maxCount).Select(pair => pair.Key).ToList();

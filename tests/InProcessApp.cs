@@ -28,12 +28,23 @@ internal sealed class InProcessApp : IDisposable
         Settle();
     }
 
-    /// <summary>Alice hosts a room alone and launches the game.</summary>
-    public static InProcessApp HostAlone()
+    /// <summary>Alice hosts a room alone, clicks the Mode button <paramref name="modeClicks"/> times and launches the game.</summary>
+    public static InProcessApp HostAlone(int modeClicks = 0)
     {
         InProcessApp app = new InProcessApp();
-        app.Run("type name Alice", "click createLobbyButton", "wait 0.2", "click LaunchButton", "wait 0.2");
+        app.Run("type name Alice", "click createLobbyButton", "wait 0.2");
+        for (int i = 0; i < modeClicks; i++)
+        {
+            app.Run("click ModeButton");
+        }
+        app.Run("click LaunchButton", "wait 0.2");
         return app;
+    }
+
+    /// <summary>Alice rolls, plays, bets one two and calls Exactly, then clicks OK on the revelation.</summary>
+    public void EndRound()
+    {
+        Run("click RollDice", "click Play", "click UpNbDice", "click ButtonOutbid", "click ButtonExactly", "wait 2.5", "click OK");
     }
 
     public GameManager GM

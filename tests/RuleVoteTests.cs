@@ -1,4 +1,4 @@
-// The rule vote's count: the most voted rule wins, a tie is drawn among the tied, no vote (0) counts.
+// The rule vote's count: the most voted rule wins, a tie is drawn among the tied, a 0 (no vote, or Classic) does not count.
 using System.Collections.Generic;
 using Xunit;
 
@@ -15,5 +15,7 @@ public class RuleVoteTests
             drawn.Add(HostGameManager.GetMostVoted(new[] { 1, 3, 0, 0, 0, 0 }));
         }
         Assert.Equal(new HashSet<int> { 1, 3 }, drawn);
+
+        Assert.Equal(0, HostGameManager.GetMostVoted(new[] { 0, 0, 0, 0, 0, 0 }));
     }
 }

@@ -22,6 +22,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         private static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         private static readonly MainThreadContext context = new MainThreadContext();
+        private static Action dragEnd;
         private static bool loading;
         private static string sceneToLoad;
         private static int frame;
@@ -65,6 +66,7 @@ namespace UnityEngine
             coroutines.Clear();
             toDestroy.Clear();
             sceneToLoad = null;
+            dragEnd = null;
             Time.time = 0;
             Input.EndFrame();
             context.Drain();
@@ -80,6 +82,9 @@ namespace UnityEngine
                 Time.time += deltaTime;
                 context.Drain();
                 BeforeFrame?.Invoke();
+                Action endDrag = dragEnd;
+                dragEnd = null;
+                endDrag?.Invoke();
                 input?.Invoke();
                 foreach (Behaviour b in Behaviours())
                 {
@@ -124,7 +129,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>A drag of an object to a screen point: begin, drag, end.</summary>
+        /// <summary>A drag of an object to a screen point: begin and drag in this frame, end in the next, after one Update.</summary>
         public static void Drag(GameObject go, Vector2 to)
         {
             PointerEventData data = new PointerEventData { position = to };
@@ -132,8 +137,14 @@ namespace UnityEngine
             {
                 Guard(c, "OnBeginDrag", () => (c as IBeginDragHandler)?.OnBeginDrag(data));
                 Guard(c, "OnDrag", () => (c as IDragHandler)?.OnDrag(data));
-                Guard(c, "OnEndDrag", () => (c as IEndDragHandler)?.OnEndDrag(data));
             }
+            dragEnd = () =>
+            {
+                foreach (Component c in go.components.ToArray())
+                {
+                    Guard(c, "OnEndDrag", () => (c as IEndDragHandler)?.OnEndDrag(data));
+                }
+            };
         }
 
         /// <summary>Runs code as the engine's main thread does: with its synchronization context, exceptions logged.</summary>
@@ -432,6 +443,10 @@ namespace UnityEngine
                     if (pair.Key is Component source && !(source is Transform))
                     {
                         CopyFields(source, (Component)pair.Value, map);
+                    }
+                    if (pair.Key is Button button)
+                    {
+                        ((Button)pair.Value).onClick.CopyPersistent(button.onClick, target => Remap(target, map));
                     }
                 }
             }

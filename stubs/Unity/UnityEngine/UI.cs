@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.UI, UnityEngine.Events and UnityEngine.EventSystems: images, buttons, events and drag handlers.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -8,6 +9,7 @@ namespace UnityEngine.Events
 
     public class UnityEvent
     {
+        private readonly List<UnityAction> persistent = new List<UnityAction>();
         private readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call)
@@ -15,11 +17,25 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
+        /// <summary>Stand-in only: a listener as the editor wires it; Instantiate gives the copy the same call on its own objects.</summary>
+        public void AddPersistentListener(UnityAction call)
+        {
+            persistent.Add(call);
+        }
+
         public void Invoke()
         {
-            foreach (UnityAction call in listeners.ToArray())
+            foreach (UnityAction call in persistent.Concat(listeners).ToArray())
             {
                 call();
+            }
+        }
+
+        internal void CopyPersistent(UnityEvent original, Func<object, object> remap)
+        {
+            foreach (UnityAction call in original.persistent)
+            {
+                persistent.Add((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), remap(call.Target), call.Method));
             }
         }
     }
