@@ -1856,7 +1856,7 @@ public class GameManager : MonoBehaviour
 
 
                 }
-                else
+                else if (p != 0)
                 {
                     DiceString[s] = p - 1;
                 }

@@ -3,7 +3,7 @@ using System;
 using System.IO;
 using Unity.Netcode;
 
-internal sealed class InProcessApp : IDisposable
+public sealed class InProcessApp : IDisposable
 {
     private const float FrameTime = 1f / 60f;
     private readonly Commands commands;

@@ -2,32 +2,8 @@
 using UnityEngine;
 using Xunit;
 
-public class RoundRuleTests
+public class RoundRuleTests : HostAloneTests
 {
-    private readonly InProcessApp app = InProcessApp.HostAlone();
-
-    private GameManager GM
-    {
-        get { return app.GM; }
-    }
-
-    private HostGameManager Host
-    {
-        get { return GM.HostPlayer.GetComponent<HostGameManager>(); }
-    }
-
-    private PlayerNetwork Me
-    {
-        get { return GM.MyOwner.GetComponent<PlayerNetwork>(); }
-    }
-
-    private static GameObject Seat(string name, int dice)
-    {
-        GameObject seat = new GameObject(name, typeof(PlayerNetwork));
-        seat.GetComponent<PlayerNetwork>().NumberOfDice.Value = dice;
-        return seat;
-    }
-
     [Theory]
     [InlineData(11122, 2, 6)]
     [InlineData(11123, 0, 2)]
