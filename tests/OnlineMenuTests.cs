@@ -1,6 +1,7 @@
 // Jobs 1 to 13: the online menu, the lobby, the relay and the launch, with one app process per player.
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Kart;
 using TMPro;
 using Unity.Services.Lobbies;
@@ -103,26 +104,26 @@ public class OnlineMenuTests
     }
 
     [Fact]
-    public void Job10_DeleteLobby()
+    public async Task Job10_DeleteLobby()
     {
         using InProcessApp app = new InProcessApp();
         app.Run("type name Alice", "click createLobbyButton");
-        Assert.Single(LobbyService.Instance.QueryLobbiesAsync().Result.Results);
+        Assert.Single((await LobbyService.Instance.QueryLobbiesAsync()).Results);
 
         Multiplayer.Instance.deletLoby();
 
-        Assert.Empty(LobbyService.Instance.QueryLobbiesAsync().Result.Results);
+        Assert.Empty((await LobbyService.Instance.QueryLobbiesAsync()).Results);
     }
 
     [Fact]
-    public void Job11_UpdatePlayerData()
+    public async Task Job11_UpdatePlayerData()
     {
         using InProcessApp app = new InProcessApp();
         app.Run("type name Alice", "click createLobbyButton");
 
         Multiplayer.Instance.refreshdatat();
 
-        Player me = LobbyService.Instance.QueryLobbiesAsync().Result.Results.Single().Players.Single();
+        Player me = (await LobbyService.Instance.QueryLobbiesAsync()).Results.Single().Players.Single();
         Assert.Equal("new data value", me.Data["new data key"].Value);
         Assert.False(me.Data.ContainsKey("existing data key"));
     }

@@ -288,7 +288,8 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutines(GameObject go)
+        /// <summary>Coroutines stop when their object is no longer active.</summary>
+        internal static void StopInactiveCoroutines()
         {
             coroutines.RemoveAll(c => !c.owner.gameObject.activeInHierarchy);
         }

@@ -146,7 +146,7 @@ namespace UnityEngine
             }
             else if (was && !activeInHierarchy)
             {
-                Engine.StopCoroutines(this);
+                Engine.StopInactiveCoroutines();
             }
         }
 
