@@ -8,39 +8,31 @@ public class ModeTests
     [Fact]
     public void Job21_RuleVote()
     {
-        string dir = AppProcess.NewStandInDir();
-        using AppProcess alice = AppProcess.Host(dir, "Alice");
-        using AppProcess bob = AppProcess.Guest(dir, "Bob");
-        alice.Type("click ModeButton", "click LaunchButton");
-        AppProcess[] both = { alice, bob };
-        foreach (AppProcess app in both)
+        (AppProcess alice, AppProcess bob) = TwoPlayers.Playing(AppProcess.NewStandInDir(), 1);
+        using (alice)
+        using (bob)
         {
-            app.WaitToSee("RollDice", "RollDice button\n");
-            app.Type("click RollDice", "wait 0.2", "click Play");
-        }
-        string turn = Regex.Match(alice.WaitToSee("TurnTXT", "TurnTXT \"", 20, s => !s.Contains("----")), "TurnTXT \"(.*)\"").Groups[1].Value;
-        AppProcess first = turn == "Alice" ? alice : bob;
-        AppProcess other = first == alice ? bob : alice;
-        first.Type("click UpNbDice", "click ButtonOutbid");
-        other.WaitToSee("ButtonLiar", "ButtonLiar button\n");
-        other.Type("click ButtonLiar");
-        foreach (AppProcess app in both)
-        {
-            app.WaitToSee("OK", "OK button");
-            app.Type("click OK");
-        }
+            AppProcess[] both = { alice, bob };
+            TwoPlayers.Liar(alice, bob);
+            foreach (AppProcess app in both)
+            {
+                app.WaitToSee("OK", "OK button");
+                app.Type("click OK");
+            }
 
-        MatchCollection offered = Regex.Matches(alice.WaitToSee("RuleCanvas", "RuleObject"), "RuleObject\\[(\\d+)\\] button.*\n *Text \"(.*)\"");
-        Assert.Equal(3, offered.Count);
-        Assert.Equal(offered.Select(m => m.Groups[2].Value), Regex.Matches(bob.WaitToSee("RuleCanvas", "RuleObject"), "RuleObject\\[(\\d+)\\] button.*\n *Text \"(.*)\"").Select(m => m.Groups[2].Value));
-        Match vote = offered.First(m => m.Groups[1].Value != "0");
-        foreach (AppProcess app in both)
-        {
-            app.Type("click RuleObject[" + vote.Groups[1].Value + "]");
-        }
-        foreach (AppProcess app in both)
-        {
-            app.WaitToSee("RuleInRollTXT", "RuleInRollTXT \"" + vote.Groups[2].Value + "\"");
+            const string Offer = "RuleObject\\[(\\d+)\\] button.*\n *Text \"(.*)\"";
+            MatchCollection offered = Regex.Matches(alice.WaitToSee("RuleCanvas", "RuleObject"), Offer);
+            Assert.Equal(3, offered.Count);
+            Assert.Equal(offered.Select(m => m.Groups[2].Value), Regex.Matches(bob.WaitToSee("RuleCanvas", "RuleObject"), Offer).Select(m => m.Groups[2].Value));
+            Match vote = offered.First(m => m.Groups[1].Value != "0");
+            foreach (AppProcess app in both)
+            {
+                app.Type("click RuleObject[" + vote.Groups[1].Value + "]");
+            }
+            foreach (AppProcess app in both)
+            {
+                app.WaitToSee("RuleInRollTXT", "RuleInRollTXT \"" + vote.Groups[2].Value + "\"");
+            }
         }
     }
 

@@ -12,34 +12,6 @@ public class RoundTests
         return gm.MyOwner.GetComponent<PlayerNetwork>().Gold.Value;
     }
 
-    /// <summary>Alice hosts, Bob joins, Alice launches, both roll and play.</summary>
-    private (AppProcess alice, AppProcess bob) Playing(params string[] beforeRolling)
-    {
-        AppProcess alice = AppProcess.Host(dir, "Alice");
-        AppProcess bob = AppProcess.Guest(dir, "Bob");
-        alice.Type("click LaunchButton");
-        foreach (AppProcess app in new[] { alice, bob })
-        {
-            app.WaitToSee("RollDice", "RollDice button\n");
-            app.Type(beforeRolling);
-            app.Type("click RollDice");
-            app.WaitToSee("Play", "Play button\n");
-            app.Type("click Play");
-        }
-        return (alice, bob);
-    }
-
-    /// <summary>The name on the turn, once the turn is set.</summary>
-    private static string Turn(AppProcess app)
-    {
-        return Regex.Match(app.WaitToSee("TurnTXT", "TurnTXT \"", 20, s => !s.Contains("----")), "TurnTXT \"(.*)\"").Groups[1].Value;
-    }
-
-    private static int Number(string shown, string name)
-    {
-        return int.Parse(Regex.Match(shown, name + " \"(-?\\d+)\"").Groups[1].Value);
-    }
-
     [Fact]
     public void Job14_Roll()
     {
@@ -69,11 +41,11 @@ public class RoundTests
     [Fact]
     public void Job15_Bet()
     {
-        (AppProcess alice, AppProcess bob) = Playing();
+        (AppProcess alice, AppProcess bob) = TwoPlayers.Playing(dir);
         using (alice)
         using (bob)
         {
-            AppProcess first = Turn(alice) == "Alice" ? alice : bob;
+            AppProcess first = TwoPlayers.First(alice, bob);
             first.Type("click UpNbDice", "click UpNbDice", "click UpDice");
             first.WaitToSee("OutbidBox", "NbDiceVoteTXT \"2\"\n  DiceVote sprite=DicesSprites[2]");
             first.Type("click ButtonOutbid");
@@ -85,27 +57,14 @@ public class RoundTests
         }
     }
 
-    /// <summary>The first player bets one two, the other calls Liar; the loser's seat name.</summary>
-    private static string Liar(AppProcess alice, AppProcess bob)
-    {
-        AppProcess first = Turn(alice) == "Alice" ? alice : bob;
-        AppProcess other = first == alice ? bob : alice;
-        first.Type("click UpNbDice", "click ButtonOutbid");
-        other.WaitToSee("ButtonLiar", "ButtonLiar button\n");
-        other.Type("click ButtonLiar");
-        int total = Number(alice.WaitToSee("RevelationScene", "RevelationTotalTotalTXT"), "RevelationTotalTotalTXT");
-        Assert.Equal(total, Number(bob.WaitToSee("RevelationScene", "RevelationTotalTotalTXT"), "RevelationTotalTotalTXT"));
-        return (1 <= total) == (other == alice) ? "1" : "2";
-    }
-
     [Fact]
     public void Job16_Liar()
     {
-        (AppProcess alice, AppProcess bob) = Playing();
+        (AppProcess alice, AppProcess bob) = TwoPlayers.Playing(dir);
         using (alice)
         using (bob)
         {
-            string loser = Liar(alice, bob);
+            string loser = TwoPlayers.Liar(alice, bob);
             alice.WaitToSee(loser, "NumberOfDiceTXT \"4\"");
             bob.WaitToSee(loser, "NumberOfDiceTXT \"4\"");
             bob.WaitToSee(loser == "1" ? "2" : "1", "NumberOfDiceTXT \"5\"");
@@ -142,32 +101,32 @@ public class RoundTests
     [Fact]
     public void Job18_NextRound()
     {
-        (AppProcess alice, AppProcess bob) = Playing();
+        (AppProcess alice, AppProcess bob) = TwoPlayers.Playing(dir);
         using (alice)
         using (bob)
         {
-            string loser = Liar(alice, bob);
+            string loser = TwoPlayers.Liar(alice, bob);
             foreach (AppProcess app in new[] { alice, bob })
             {
                 app.Type("click OK");
                 app.WaitToSee("RollDice", "RollDice button\n");
                 app.Type("click RollDice", "wait 0.2", "click Play");
             }
-            Assert.Equal(loser == "1" ? "Alice" : "Bob", Turn(alice));
-            Assert.Equal(loser == "1" ? "Alice" : "Bob", Turn(bob));
+            Assert.Equal(loser == "1" ? "Alice" : "Bob", TwoPlayers.Turn(alice));
+            Assert.Equal(loser == "1" ? "Alice" : "Bob", TwoPlayers.Turn(bob));
         }
     }
 
     [Fact]
     public void Job19_EndOfGame()
     {
-        (AppProcess alice, AppProcess bob) = Playing();
+        (AppProcess alice, AppProcess bob) = TwoPlayers.Playing(dir);
         using (alice)
         using (bob)
         {
             bob.Type("key M", "wait 0.1", "key M", "wait 0.1", "key M", "wait 0.1", "key M");
             bob.WaitToSee("2", "NumberOfDiceTXT \"1\"");
-            if (Turn(alice) == "Alice")
+            if (TwoPlayers.Turn(alice) == "Alice")
             {
                 alice.Type("click UpNbDice", "click ButtonOutbid");
             }
@@ -191,7 +150,7 @@ public class RoundTests
     [Fact]
     public void Job20_Seats()
     {
-        (AppProcess alice, AppProcess bob) = Playing();
+        (AppProcess alice, AppProcess bob) = TwoPlayers.Playing(dir);
         using (alice)
         using (bob)
         {
@@ -204,13 +163,13 @@ public class RoundTests
             bob.Type("key Space");
             alice.WaitToSee("2", "SpriteRend sprite=", 20, shown => !shown.Contains(logo));
 
-            string first = Turn(alice) == "Alice" ? "1" : "2";
+            string first = TwoPlayers.Turn(alice) == "Alice" ? "1" : "2";
             alice.WaitToSee(first, "CurrentActivity[2]");
             alice.WaitToSee(first == "1" ? "2" : "1", "CurrentActivity[3]");
             (first == "1" ? alice : bob).Type("click UpNbDice", "click UpNbDice", "click UpNbDice", "click ButtonOutbid");
             bob.WaitToSee(first, "voteNote\n      text \"3\"");
 
-            string loser = Liar(alice, bob);
+            string loser = TwoPlayers.Liar(alice, bob);
             alice.WaitToSee(loser, "LoseDice");
             Assert.DoesNotContain("hidden", alice.WaitToSee(loser == "1" ? "2" : "1", "ImageDice[4] sprite="));
         }
@@ -219,11 +178,11 @@ public class RoundTests
     [Fact]
     public void Job26_SlidingPanels()
     {
-        (AppProcess alice, AppProcess bob) = Playing();
+        (AppProcess alice, AppProcess bob) = TwoPlayers.Playing(dir);
         using (alice)
         using (bob)
         {
-            AppProcess first = Turn(alice) == "Alice" ? alice : bob;
+            AppProcess first = TwoPlayers.First(alice, bob);
             AppProcess other = first == alice ? bob : alice;
             first.WaitToSee("OutbidBox", "OutbidBox at=(0, -100)");
             other.WaitToSee("OutbidBox", "OutbidBox at=(0, -400)");
