@@ -57,10 +57,11 @@ public sealed class Commands
     private void Execute(string line)
     {
         string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-        GameObject target = words.Length > 1 && words[0] != "key" && words[0] != "hold" && words[0] != "wait" ? Named(words[1]) : null;
-        if (words.Length > 1 && target == null && words[0] != "key" && words[0] != "hold" && words[0] != "wait")
+        string name = words.Length < 2 || words[0] == "key" || words[0] == "hold" || words[0] == "wait" ? null : words[0] == "click" || words[0] == "show" ? line[words[0].Length..].Trim() : words[1];
+        GameObject target = name != null ? Named(name) : null;
+        if (name != null && target == null)
         {
-            output.WriteLine("no active object named " + words[1]);
+            output.WriteLine("no active object named " + name);
             return;
         }
         switch (words[0])

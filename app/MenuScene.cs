@@ -189,13 +189,11 @@ public static class MenuScene
         gm.CA.Card1.otherPuzzle = new[] { gm.CA.Card2 };
         gm.CA.Card2.otherPuzzle = new[] { gm.CA.Card1 };
         RectTransform[] cardSlots = Many("PuzzleEmplacement", 2, n => Slot(n, gm.CA.transform, -50 + 100 * (n[^2] - '0'), -300));
-        GameObject cardEffect = Ui("Effect", gm.CA.transform, false);
-        TMP_Text cardRule = Text("Rule", cardEffect.transform);
         foreach (dragAndDropCard card in new[] { gm.CA.Card1, gm.CA.Card2 })
         {
             card.PuzzleEmplacement = cardSlots;
-            card.Effect = cardEffect;
-            card.Rule = cardRule;
+            card.Effect = Ui("Effect", card.transform, false);
+            card.Rule = Text("Rule", card.Effect.transform);
             card.transform.localPosition = cardSlots[card.CardNB].localPosition;
         }
 
@@ -223,17 +221,14 @@ public static class MenuScene
         Transform shop = (gm.ShopScene = Ui("ShopScene", inGame, false)).transform;
         gm.gpps = Pieces("gpps", shop, gm, true);
         shopPuzzleManager offers = Ui<shopPuzzleManager>("shopPuzzleManager", shop);
-        GameObject offerEffect = Ui("Effect", offers.transform, false);
-        TMP_Text offerName = Text("Name", offerEffect.transform);
-        TMP_Text offerRule = Text("Rule", offerEffect.transform);
         offers.dads = Many("dads", 2, n =>
         {
             dragAndDropShop offer = Draggable<dragAndDropShop>(n, offers.transform);
             offer.PuzzleEmplacement = Slot("PuzzleEmplacement", offers.transform, -250 + 100 * (n[^2] - '0'), 100);
             offer.gpp = gm.gpps;
-            offer.Effect = offerEffect;
-            offer.Name = offerName;
-            offer.Rule = offerRule;
+            offer.Effect = Ui("Effect", offer.transform, false);
+            offer.Name = Text("Name", offer.Effect.transform);
+            offer.Rule = Text("Rule", offer.Effect.transform);
             return offer;
         });
         offers.dadcs = Many("dadcs", 2, n =>
@@ -241,8 +236,8 @@ public static class MenuScene
             dragAndDropCardShop offer = Draggable<dragAndDropCardShop>(n, offers.transform);
             offer.PuzzleEmplacement = Slot("PuzzleEmplacement", offers.transform, 150 + 100 * (n[^2] - '0'), -200);
             offer.CA = gm.CA;
-            offer.Effect = offerEffect;
-            offer.Rule = offerRule;
+            offer.Effect = Ui("Effect", offer.transform, false);
+            offer.Rule = Text("Rule", offer.Effect.transform);
             return offer;
         });
         TMP_Text gold = Text("Gold", shop);
@@ -272,9 +267,6 @@ public static class MenuScene
         generatePuzzlePiece pieces = Ui<generatePuzzlePiece>(name, parent);
         pieces.GM = gm;
         RectTransform[] slots = Many("PuzzleEmplacement", onShop ? 4 : 3, n => Slot(n, pieces.transform, -100 + 100 * (n[^2] - '0'), 0));
-        GameObject effect = Ui("Effect", pieces.transform, false);
-        TMP_Text effectName = Text("Name", effect.transform);
-        TMP_Text effectRule = Text("Rule", effect.transform);
         pieces.DAD = Many("DAD", 3, n => Draggable<DragAndDrop>(n, pieces.transform));
         pieces.PuzzleImages = new Image[3];
         for (int i = 0; i < 3; i++)
@@ -283,9 +275,9 @@ public static class MenuScene
             piece.PuzzleEmplacement = slots;
             piece.otherPuzzle = Array.FindAll(pieces.DAD, p => p != piece);
             piece.OnShop = onShop;
-            piece.Effect = effect;
-            piece.Name = effectName;
-            piece.Rule = effectRule;
+            piece.Effect = Ui("Effect", piece.transform, false);
+            piece.Name = Text("Name", piece.Effect.transform);
+            piece.Rule = Text("Rule", piece.Effect.transform);
             piece.transform.localPosition = slots[i].localPosition;
             pieces.PuzzleImages[i] = piece.GetComponent<Image>();
         }

@@ -59,7 +59,10 @@ public class ModeTests
         gm.OpenRollDiceMenu();
 
         app.Run("click DAD[0]");
+        Assert.True(gm.gpp.DAD[0].Effect.activeInHierarchy);
         Assert.Equal("+1", gm.gpp.DAD[0].Name.text);
+        app.Run("wait 0.2", "click gpp");
+        Assert.False(gm.gpp.DAD[0].Effect.activeSelf);
         app.Run("drag DAD[0] 100 0", "wait 0.5", "click RollDice");
         Assert.Equal(2, gm.gpp.DAD[0].PuzzleNB);
         Assert.Equal(new[] { 0, 0, 8 }, gm.Puzzle);
