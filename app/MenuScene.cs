@@ -166,6 +166,7 @@ public static class MenuScene
         gm.ButtonRoll = Button("ButtonRoll", haggle).gameObject;
         DiceBoxOpen diceBox = Ui<DiceBoxOpen>("DiceBox", haggle);
         diceBox.GM = gm;
+        diceBox.transform.localPosition = new Vector3(-400, -200, 0);
         diceBox.lockGO = Ui("lockGO", diceBox.transform);
         diceBox.gameObject.AddComponent<Button>().onClick.AddPersistentListener(diceBox.ToggleVolet);
         gm.OutbidBox = Ui<VoletDeplacement>("OutbidBox", haggle);

@@ -13,8 +13,8 @@ public class CardActualizer : MonoBehaviour
     public dragAndDropCard Card1;
     public dragAndDropCard Card2;
 
-    // Start is called before the first frame update
-    void Start()
+    // Awake runs before the first OnEnable, which reads GM
+    void Awake()
     {
         GM = GetComponentInParent<GameManager>();
         Card1.CardEffect = GM.CardInHand[0];

@@ -17,10 +17,10 @@ public class DiceBoxOpen : MonoBehaviour
     public GameManager GM;
     public GameObject lockGO;
 
-    void Start()
+    void Awake()
     {
-        // Captured once in Start; OnEnable resets to this value, and on first enable, which runs
-        // before Start, this field is still zero.
+        // Captured once in Awake, which runs before the first OnEnable; OnEnable resets to this
+        // value.
         initialPosition = transform.localPosition;
         targetPosition = initialPosition + targetOffset;
         lockGO.SetActive(false);

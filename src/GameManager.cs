@@ -1287,6 +1287,10 @@ public class GameManager : MonoBehaviour
                 DiceVote.sprite = SpecialDice[1];
             }
         }
+        else if (ruleRoundValue == 14)
+        {
+            DiceVote.sprite = SpecialDice[3];
+        }
         else
         {
             DiceVote.sprite = DicesSprites[diceValue - 1];
@@ -1378,6 +1382,10 @@ public class GameManager : MonoBehaviour
         if (ruleRoundValue == 7)
         {
             MyOwner.GetComponent<PlayerNetwork>().Gold.Value -= 2;
+            if (MyOwner.GetComponent<PlayerNetwork>().Gold.Value < 0)
+            {
+                MyOwner.GetComponent<PlayerNetwork>().Gold.Value = 0;
+            }
             GoldTXT.text = MyOwner.GetComponent<PlayerNetwork>().Gold.Value.ToString();
         }
         LastPirate = int.Parse(MyOwner.name) + 10;
@@ -1687,7 +1695,7 @@ public class GameManager : MonoBehaviour
 
             for (int i = 0; i < 5; i++)
             {
-                if (DiceString[i] == 3 || DiceString[i] == 4)
+                if ((DiceString[i] == 3 && ruleRoundValue != 9) || DiceString[i] == 4)
                 {
                     DiceString[i] = DiceString[i] + 2;
                 }
@@ -1721,7 +1729,7 @@ public class GameManager : MonoBehaviour
             int NumberOfDiceInDice = MyOwner.GetComponent<PlayerNetwork>().NumberOfDice.Value;
             int res = 20;
             Debug.Log("la somme est de" + res.ToString() + "et j'ai en des :" + NumberOfDiceInDice.ToString());
-            while (res > 10)
+            while (res >= 10)
             {
                 for (int i = 0; i < NumberOfDiceInDice; i++)
                 {
@@ -2017,6 +2025,10 @@ public class GameManager : MonoBehaviour
                 if (DiceString[i] == 3)
                 {
                     DiceString[i] = 6;
+                }
+                if (DiceString[i] == 1)
+                {
+                    DiceString[i] = 2;
                 }
             }
             actualiseDiceValue(DiceString);

@@ -46,9 +46,10 @@ public class PlayerNetwork : NetworkBehaviour
         Wins.OnValueChanged += (prev, next) => { Debug.Log("New value is " + next); };
         Sate.OnValueChanged += (prev, next) => { Debug.Log("New value is " + next); };
 
+        GM = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+        if (!IsOwner) return;
         PlayerName.Value = PlayerPrefs.GetString("PlayerName");
         Logo.Value = UnityEngine.Random.RandomRange(0, BoiteALogo.Length);
-        GM = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
         NewDice.Value = 5;
     }
     void Start()
@@ -109,7 +110,7 @@ public class PlayerNetwork : NetworkBehaviour
     [ClientRpc]
     public void ResetClientRPC(int New)
     {
-        if (NetworkManager == null || !NetworkManager.IsListening)
+        if (NetworkManager == null || !NetworkManager.IsListening || !IsOwner)
         {
             return;
         }

@@ -103,7 +103,7 @@ public class ModeRuleTests : HostAloneTests
     [InlineData(18, 12356, 5, "11134")]
     [InlineData(19, 12356, 5, "65421")]
     [InlineData(20, 12345, 5, "[12]{5}|[23]{5}|[34]{5}|[45]{5}|[56]{5}")]
-    [InlineData(21, 12356, 5, "14656")]
+    [InlineData(21, 12356, 5, "24656")]
     [InlineData(22, 12456, 5, "12233")]
     [InlineData(23, 11111, 5, "23456")]
     [InlineData(24, 66666, 5, "54321")]
@@ -128,7 +128,7 @@ public class ModeRuleTests : HostAloneTests
             GM.ApplyPuzzleEffect();
 
             Assert.Matches("^(?:" + expected.Replace("?", "[1-6]") + ")$", GM.dice.ToString());
-            Assert.True(effect != 12 || GM.dice.ToString().Sum(c => c - '0') <= 10);
+            Assert.True(effect != 12 || GM.dice.ToString().Sum(c => c - '0') < 10);
         }
     }
 

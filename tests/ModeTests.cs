@@ -1,6 +1,7 @@
 // Jobs 21 to 25: the rule vote, a round rule, puzzle pieces, the shop and the cards.
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEngine.UI;
 using Xunit;
 
 public class ModeTests
@@ -109,7 +110,9 @@ public class ModeTests
         using InProcessApp app = InProcessApp.HostAlone();
         GameManager gm = app.GM;
         gm.CardInHand[0] = 1;
-        app.Run("click RollDice", "click Play", "wait 0.2", "drag Card1 0 -600", "wait 0.2");
+        app.Run("click RollDice", "click Play", "wait 0.2");
+        Assert.Equal(gm.CardsSprite[1], gm.CA.Card1.GetComponent<Image>().sprite);
+        app.Run("drag Card1 0 -600", "wait 0.2");
         Assert.Equal(1, gm.cardUse);
 
         app.Run("click Button");

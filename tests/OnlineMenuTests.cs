@@ -65,6 +65,7 @@ public class OnlineMenuTests
         guest.WaitToSee("roomName", "roomName \"Alice's room\"");
         guest.WaitToSee("Player(Clone)#2", "NameTXT \"Bob\"");
         host.WaitToSee("Player(Clone)#2", "NameTXT \"Bob\"");
+        Assert.DoesNotContain("is not allowed to write", host.Output + guest.Output);
     }
 
     [Fact]
@@ -91,6 +92,7 @@ public class OnlineMenuTests
         host.WaitToSee("PlayerCanvas", "playerNumberTXT \"1\"");
         guest.Type("click reloadLobbyButton");
         guest.WaitToSee("lobbyTransform", "playercount \"1\"");
+        Assert.DoesNotContain("sends its heartbeat", guest.Output);
     }
 
     [Fact]

@@ -142,7 +142,7 @@ public class RoundRuleTests : HostAloneTests
 
             app.Run("click DiceBox", "wait 0.6");
 
-            Assert.Equal(0f, GameObject.Find("DiceBox").transform.localPosition.x);
+            Assert.Equal(-400f, GameObject.Find("DiceBox").transform.localPosition.x);
             Assert.True(GameObject.Find("lockGO").activeSelf);
         }
     }

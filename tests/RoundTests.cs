@@ -190,10 +190,11 @@ public class RoundTests
             first.WaitToSee("OutbidBox", "OutbidBox at=(0, -400)");
             other.WaitToSee("OutbidBox", "OutbidBox at=(0, -100)");
 
+            first.WaitToSee("DiceBox", "DiceBox button at=(-400, -200)");
             first.Type("click DiceBox");
-            first.WaitToSee("DiceBox", "DiceBox button at=(300, 0)");
+            first.WaitToSee("DiceBox", "DiceBox button at=(-100, -200)");
             first.Type("click DiceBox");
-            first.WaitToSee("DiceBox", "DiceBox button\n");
+            first.WaitToSee("DiceBox", "DiceBox button at=(-400, -200)");
         }
     }
 

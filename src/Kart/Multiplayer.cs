@@ -51,13 +51,13 @@ namespace Kart{
         }
 
         /// <summary>
-        /// Keeps the lobby alive while this client holds one. The timer starts at 0, so the first
+        /// Keeps the lobby alive while this client hosts one. The timer starts at 0, so the first
         /// ping goes out on the first frame after a lobby is set, then one every 15 seconds of
         /// frame time.
         /// </summary>
         private async void HandleLobbyHeartbeat()
         {
-            if (currentLobby != null)
+            if (currentLobby != null && currentLobby.HostId == AuthenticationService.Instance.PlayerId)
             {
                 heartbeatTimmer -= Time.deltaTime;
                 if (heartbeatTimmer < 0f)
@@ -165,6 +165,10 @@ namespace Kart{
                 // visibility means only players already in the lobby can read it, which is why
                 // joiners read it after joining.
                 Allocation allocation = await AllocateRelay();
+                if (allocation == null)
+                {
+                    return;
+                }
                 string relayJoinCode = await GetRelayJoinCode(allocation);
 
                 
@@ -209,6 +213,7 @@ namespace Kart{
         public async void deletLoby(){
             try{
                 await LobbyService.Instance.DeleteLobbyAsync(currentLobby.Id);
+                currentLobby = null;
             }catch(LobbyServiceException e){
                 Debug.Log(e);
             }
@@ -218,12 +223,13 @@ namespace Kart{
             try{
                 string playerId = AuthenticationService.Instance.PlayerId;
                 await LobbyService.Instance.RemovePlayerAsync(currentLobby.Id, playerId);
-                // Leaves the lobby before shutting down netcode; false keeps queued messages so
-                // they are still sent.
-                NetworkManager.Singleton.Shutdown(false);
             }catch(LobbyServiceException e){
                 Debug.Log(e);
             }
+            currentLobby = null;
+            // Leaves the lobby before shutting down netcode; false keeps queued messages so
+            // they are still sent.
+            NetworkManager.Singleton.Shutdown(false);
         }
 
 
@@ -235,6 +241,10 @@ namespace Kart{
                 string relayJoinCode = currentLobby.Data[k_keyJoinCode].Value;
                 Debug.Log("je test avec "+relayJoinCode);
                 JoinAllocation allocation = await JoinRelay(relayJoinCode);
+                if (allocation == null)
+                {
+                    return;
+                }
 
                 NetworkManager.Singleton.GetComponent<UnityTransport>().SetRelayServerData(new RelayServerData(allocation, connectionType));
 

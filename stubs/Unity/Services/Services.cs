@@ -75,6 +75,7 @@ namespace Unity.Services.Lobbies.Models
         public string Id;
         public string Name;
         public string LobbyCode;
+        public string HostId;
         public int MaxPlayers;
         public List<Player> Players = new List<Player>();
         public Dictionary<string, DataObject> Data = new Dictionary<string, DataObject>();
@@ -172,7 +173,7 @@ namespace Unity.Services.Lobbies
             {
                 Stored lobby = new Stored
                 {
-                    Lobby = new Lobby { Id = Guid.NewGuid().ToString("N"), Name = lobbyName, LobbyCode = StandIn.Code(), MaxPlayers = maxPlayers },
+                    Lobby = new Lobby { Id = Guid.NewGuid().ToString("N"), Name = lobbyName, LobbyCode = StandIn.Code(), HostId = Me, MaxPlayers = maxPlayers },
                     IsPrivate = options?.IsPrivate ?? false,
                     Beat = DateTime.UtcNow
                 };
@@ -255,7 +256,14 @@ namespace Unity.Services.Lobbies
 
         public Task SendHeartbeatPingAsync(string lobbyId)
         {
-            return Change(lobbyId, (all, lobby) => lobby.Beat = DateTime.UtcNow);
+            return Change(lobbyId, (all, lobby) =>
+            {
+                if (lobby.Lobby.HostId != Me)
+                {
+                    throw new LobbyServiceException("Only the host of lobby " + lobbyId + " sends its heartbeat");
+                }
+                return lobby.Beat = DateTime.UtcNow;
+            });
         }
 
         private static Task<T> Change<T>(string lobbyId, Func<List<Stored>, Stored, T> change)
@@ -293,6 +301,7 @@ namespace Unity.Services.Lobbies
                 Id = lobby.Id,
                 Name = lobby.Name,
                 LobbyCode = lobby.LobbyCode,
+                HostId = lobby.HostId,
                 MaxPlayers = lobby.MaxPlayers,
                 Players = lobby.Players.Select(p => new Player { Id = p.Id, Data = p.Data.Where(d => d.Value.Visibility == PlayerDataObject.VisibilityOptions.Public).ToDictionary(d => d.Key, d => d.Value) }).ToList(),
                 Data = lobby.Data.Where(d => d.Value.Visibility == DataObject.VisibilityOptions.Public).ToDictionary(d => d.Key, d => d.Value)
