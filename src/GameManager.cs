@@ -69,7 +69,7 @@ public class GameManager : MonoBehaviour
     public int DiceTotal;
 
     public int diceValue = 2;
-    private bool MyFistTime = true;
+    private bool MyFirstTime = true;
     public int dice = 11111;
 
     public VoletDeplacement OutbidBox;
@@ -222,18 +222,18 @@ public class GameManager : MonoBehaviour
                 {
                     if (MyOwner == Players[CurrentActivity - 11])
                     {
-                        if (MyFistTime)
+                        if (MyFirstTime)
                         {
                             diceValue = HostPlayer.GetComponent<HostGameManager>().CurrentBetDice.Value;
                             nbdice = HostPlayer.GetComponent<HostGameManager>().CurrentBetNumber.Value;
-                            MyFistTime = false;
+                            MyFirstTime = false;
                         }
 
                         MyTurn();
                     }
                     else
                     {
-                        MyFistTime = true;
+                        MyFirstTime = true;
                         NotMyTurn();
                     }
                 }
@@ -883,7 +883,7 @@ public class GameManager : MonoBehaviour
         }
         StopRound = true;
         
-        MyFistTime = true;
+        MyFirstTime = true;
         OutbidBox.CloseVolet();
         RevelationScene.SetActive(true);
         HaggleScene.SetActive(false);
@@ -2497,7 +2497,7 @@ public class GameManager : MonoBehaviour
         }
         if (NumCard == 4)
         {
-            HostPlayer.GetComponent<HostGameManager>().RePariPourVoitrServerRPC();
+            HostPlayer.GetComponent<HostGameManager>().RePariPourVoirServerRPC();
         }
 
     }

@@ -289,7 +289,7 @@ public class HostGameManager : NetworkBehaviour
         }
     }
     [ServerRpc(RequireOwnership = false)]
-    public void RePariPourVoitrServerRPC() //si un joueur est sous le s pression quand il doit parier on test pour le faire revenir a un joeur en vie
+    public void RePariPourVoirServerRPC() //si un joueur est sous le s pression quand il doit parier on test pour le faire revenir a un joeur en vie
     {
         CurrentTurn.Value = GM.LastPirate;
     }

@@ -93,7 +93,7 @@ public class PlayerNetwork : NetworkBehaviour
         {
 
             State.Value = GM.CurrentActivity;
-            changeMyStatueServerRPC(GM.CurrentActivity);
+            changeMyStateServerRPC(GM.CurrentActivity);
         }
     }
     [ServerRpc(RequireOwnership = false)]
@@ -140,18 +140,18 @@ public class PlayerNetwork : NetworkBehaviour
 
 
     [ServerRpc(RequireOwnership = false)]
-    public void changeMyStatueServerRPC(int NewState)
+    public void changeMyStateServerRPC(int NewState)
     {
         if (NetworkManager == null || !NetworkManager.IsListening)
         {
             return;
         }
 
-        changeMyStatueClientRPC(NewState);
+        changeMyStateClientRPC(NewState);
     }
 
     [ClientRpc]
-    public void changeMyStatueClientRPC(int New)
+    public void changeMyStateClientRPC(int New)
     {
         if (NetworkManager == null || !NetworkManager.IsListening)
         {

@@ -112,7 +112,7 @@ public class OnlineMenuTests
         app.Run("type name Alice", "click createLobbyButton");
         Assert.Single((await LobbyService.Instance.QueryLobbiesAsync()).Results);
 
-        Multiplayer.Instance.deletLoby();
+        Multiplayer.Instance.deleteLobby();
 
         Assert.Empty((await LobbyService.Instance.QueryLobbiesAsync()).Results);
     }
@@ -123,7 +123,7 @@ public class OnlineMenuTests
         using InProcessApp app = new InProcessApp();
         app.Run("type name Alice", "click createLobbyButton");
 
-        Multiplayer.Instance.refreshdatat();
+        Multiplayer.Instance.refreshData();
 
         Player me = (await LobbyService.Instance.QueryLobbiesAsync()).Results.Single().Players.Single();
         Assert.Equal("new data value", me.Data["new data key"].Value);

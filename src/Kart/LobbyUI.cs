@@ -27,7 +27,7 @@ namespace Kart{
             // Attacher une fonction à l'événement de clic du bouton
             createLobbyButton.onClick.AddListener(CreateGame);
             quickJoinGame.onClick.AddListener(JoinGame);
-            reloadLobbyButton.onClick.AddListener(Relaod);
+            reloadLobbyButton.onClick.AddListener(Reload);
             quitRoom.onClick.AddListener(iquitlobby);
             quitLobby.onClick.AddListener(returnmenu);
             // Restores the name saved by the last create or join, so the field keeps it between
@@ -95,7 +95,7 @@ namespace Kart{
         /// <summary>
         /// Shows the browse panel, then rebuilds the room list from the lobby service.
         /// </summary>
-        public async void Relaod()
+        public async void Reload()
         {
 
             lobby();

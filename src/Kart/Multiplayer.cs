@@ -36,7 +36,7 @@ namespace Kart{
         private const string k_wssEncryption = "wss";
 
         
-        private float heartbeatTimmer;
+        private float heartbeatTimer;
 
         public void Update()
         {
@@ -59,10 +59,10 @@ namespace Kart{
         {
             if (currentLobby != null && currentLobby.HostId == AuthenticationService.Instance.PlayerId)
             {
-                heartbeatTimmer -= Time.deltaTime;
-                if (heartbeatTimmer < 0f)
+                heartbeatTimer -= Time.deltaTime;
+                if (heartbeatTimer < 0f)
                 {
-                    heartbeatTimmer = 15f;
+                    heartbeatTimer = 15f;
                     await LobbyService.Instance.SendHeartbeatPingAsync(currentLobby.Id);
                 }
 
@@ -210,7 +210,7 @@ namespace Kart{
             }
         }
 
-        public async void deletLoby(){
+        public async void deleteLobby(){
             try{
                 await LobbyService.Instance.DeleteLobbyAsync(currentLobby.Id);
                 currentLobby = null;
@@ -256,7 +256,7 @@ namespace Kart{
             }
         }
 
-        public async void refreshdatat()
+        public async void refreshData()
         {
             try{
                 
