@@ -683,20 +683,20 @@ public class GameManager : MonoBehaviour
 
 
         int TotalRevelation = 0;
-        int old = 0;
+        int bucketMatches = 0;
         SceauDeCinqDe.SetActive(false);
         MyOwner.GetComponent<PlayerNetwork>().NewDice.Value = 0;
 
         if(ruleRoundValue == 4){
-            int HostBod = HostPlayer.GetComponent<HostGameManager>().Bucket.Value;
+            int bucket = HostPlayer.GetComponent<HostGameManager>().Bucket.Value;
             for (int g = 0; g < 5; g++){
-                if (Math.Abs(HostBod % 10) == lastBetValue){
-                    old += 1;
+                if (Math.Abs(bucket % 10) == lastBetValue){
+                    bucketMatches += 1;
                 }
-                HostBod = HostBod / 10;
+                bucket = bucket / 10;
             }
             SceauDeCinqDe.SetActive(true);
-            SceauDeCinqDeTXT.text = old.ToString();
+            SceauDeCinqDeTXT.text = bucketMatches.ToString();
         }
 
         if (ruleRoundValue == 5)
@@ -728,13 +728,13 @@ public class GameManager : MonoBehaviour
         }
         else if (ruleRoundValue == 14)
         {
-            int TotalRevelationcarLaProcedureNouvelleDemande = Raw[0] + (Raw[1] * 2) + (Raw[2] * 3) + (Raw[3] * 4) + (Raw[4] * 5) + (Raw[5] * 6);
-            RevelationTotalTXT.text = TotalRevelationcarLaProcedureNouvelleDemande.ToString();
+            int sumTotal = Raw[0] + (Raw[1] * 2) + (Raw[2] * 3) + (Raw[3] * 4) + (Raw[4] * 5) + (Raw[5] * 6);
+            RevelationTotalTXT.text = sumTotal.ToString();
             RevelationTOtalDice.sprite = SpecialDice[3];
             RevelationTOtalTotalDice.sprite = SpecialDice[3];
-            RevelationTotalTotalTXT.text = TotalRevelationcarLaProcedureNouvelleDemande.ToString();
+            RevelationTotalTotalTXT.text = sumTotal.ToString();
             RevelationBetDice.sprite = SpecialDice[3];
-            TotalRevelation = TotalRevelationcarLaProcedureNouvelleDemande;
+            TotalRevelation = sumTotal;
             RevelationSommeJokerTotalTXT.text = ("---");
 
         }
@@ -746,16 +746,16 @@ public class GameManager : MonoBehaviour
             {
                 RevelationSommeJokerTotalTXT.text = ("---");
                 RevelationTOtalTotalDice.sprite = DicesSprites[lastBetValue - 1];
-                RevelationTotalTotalTXT.text = (Raw[lastBetValue - 1] + old).ToString();
-                TotalRevelation = Raw[lastBetValue - 1] + old;
+                RevelationTotalTotalTXT.text = (Raw[lastBetValue - 1] + bucketMatches).ToString();
+                TotalRevelation = Raw[lastBetValue - 1] + bucketMatches;
             }
 
             else
             {
                 RevelationSommeJokerTotalTXT.text = "+"+Raw[0].ToString();
                 RevelationTOtalTotalDice.sprite = DicesSprites[lastBetValue - 1];
-                RevelationTotalTotalTXT.text = (Raw[lastBetValue - 1] + Raw[0]+old).ToString();
-                TotalRevelation = Raw[lastBetValue - 1] + Raw[0]+old;
+                RevelationTotalTotalTXT.text = (Raw[lastBetValue - 1] + Raw[0]+bucketMatches).ToString();
+                TotalRevelation = Raw[lastBetValue - 1] + Raw[0]+bucketMatches;
 
             }
         }
@@ -1589,27 +1589,27 @@ public class GameManager : MonoBehaviour
         }
         if (Puzzle[ActualEffectPuzzle - 1] == 6)//High to Low
         {
-            int tempvalue = DiceString[0];
-            int tempvalue2 = DiceString[0];
+            int lowest = DiceString[0];
+            int highest = DiceString[0];
             for (int i = 0; i < 5; i++)
             {
                 if (i < MyOwner.GetComponent<PlayerNetwork>().NumberOfDice.Value)
                 {
-                    if (tempvalue > DiceString[i])
+                    if (lowest > DiceString[i])
                     {
-                        tempvalue = DiceString[i];
+                        lowest = DiceString[i];
                     }
-                    if (tempvalue2 < DiceString[i])
+                    if (highest < DiceString[i])
                     {
-                        tempvalue2 = DiceString[i];
+                        highest = DiceString[i];
                     }
                 }
             }
             for (int i = 0; i < 5; i++)
             {
-                if (DiceString[i] == tempvalue)
+                if (DiceString[i] == lowest)
                 {
-                    DiceString[i] = tempvalue2;
+                    DiceString[i] = highest;
                 }
             }
             actualiseDiceValue(DiceString);
@@ -1617,27 +1617,27 @@ public class GameManager : MonoBehaviour
         }
         if (Puzzle[ActualEffectPuzzle - 1] == 7)//Low to High
         {
-            int tempvalue = DiceString[0];
-            int tempvalue2 = DiceString[0];
+            int lowest = DiceString[0];
+            int highest = DiceString[0];
             for (int i = 0; i < 5; i++)
             {
                 if (i < MyOwner.GetComponent<PlayerNetwork>().NumberOfDice.Value)
                 {
-                    if (tempvalue > DiceString[i])
+                    if (lowest > DiceString[i])
                     {
-                        tempvalue = DiceString[i];
+                        lowest = DiceString[i];
                     }
-                    if (tempvalue2 < DiceString[i])
+                    if (highest < DiceString[i])
                     {
-                        tempvalue2 = DiceString[i];
+                        highest = DiceString[i];
                     }
                 }
             }
             for (int i = 0; i < 5; i++)
             {
-                if (DiceString[i] == tempvalue2)
+                if (DiceString[i] == highest)
                 {
-                    DiceString[i] = tempvalue;
+                    DiceString[i] = lowest;
                 }
             }
             actualiseDiceValue(DiceString);
@@ -2393,7 +2393,7 @@ public class GameManager : MonoBehaviour
 
         string StringDice = dice.ToString();
         int[] DiceString = new int[5];
-        int[] ToCalculateString;
+        int[] faceCounts;
         bool havePair;
         bool haveThreeOfKind;
         int p = 0;
@@ -2409,12 +2409,12 @@ public class GameManager : MonoBehaviour
             }
             t++;
         }
-        ToCalculateString = new int[8] { 0, 0, 0, 0, 0, 0, 0, 0 };
+        faceCounts = new int[8] { 0, 0, 0, 0, 0, 0, 0, 0 };
         for (int i = 0; i < 5; i++)
         {
             if (DiceString[i] != 0)
             {
-                ToCalculateString[DiceString[i] - 1] += 1;
+                faceCounts[DiceString[i] - 1] += 1;
             }
             scorebaord[i].SetActive(false);
 
@@ -2423,7 +2423,7 @@ public class GameManager : MonoBehaviour
 
         havePair = false;
         haveThreeOfKind = false;
-        foreach (int i in ToCalculateString)
+        foreach (int i in faceCounts)
         {
             if (i == 5)
             {
@@ -2453,7 +2453,7 @@ public class GameManager : MonoBehaviour
 
         Straight = 0;
         greatestStraight = 0;
-        foreach (int i in ToCalculateString)
+        foreach (int i in faceCounts)
         {
             if (i != 0)
             {

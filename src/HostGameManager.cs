@@ -87,19 +87,19 @@ public class HostGameManager : NetworkBehaviour
         if (CurrentTurn.Value == 1)  //debut du tour
         {
             PlayersGameObejct = GameObject.FindGameObjectsWithTag("Player");
-            bool A = true;
+            bool allReady = true;
             foreach (GameObject I in PlayersGameObejct)
             {
                 if (I.GetComponent<PlayerNetwork>().NumberOfDice.Value <= 0 || I.GetComponent<PlayerNetwork>().State.Value != 5)         // si tout le monde a mis un niv de vote
                 {
                     if (I.GetComponent<PlayerNetwork>().NumberOfDice.Value > 0)
                     {
-                        A = false ;
+                        allReady = false ;
                     }
                     
                 }
             }
-            if (A)
+            if (allReady)
             {
                 Debug.Log("j'ai passer le tmp");
                 int N;
@@ -132,30 +132,30 @@ public class HostGameManager : NetworkBehaviour
                 }
 
                 N = 0;
-                int[] b = new int[6] { -1, -1, -1, -1, -1, -1 };
-                int[] d = new int[6] ;
+                int[] diceValues = new int[6] { -1, -1, -1, -1, -1, -1 };
+                int[] diceCounts = new int[6] ;
                 foreach (GameObject Y in PlayersGameObejct)
                 {
                     if (Y.GetComponent<PlayerNetwork>().NumberOfDice.Value > 0)
                     {
-                        d[N]= Y.GetComponent<PlayerNetwork>().NumberOfDice.Value ;
-                        b[N] = Y.GetComponent<PlayerNetwork>().MyDiceValue.Value;
+                        diceCounts[N]= Y.GetComponent<PlayerNetwork>().NumberOfDice.Value ;
+                        diceValues[N] = Y.GetComponent<PlayerNetwork>().MyDiceValue.Value;
                     }
                     N++;
                 }
-                DiceJ1.Value = b[0];
-                DiceJ2.Value = b[1];
-                DiceJ3.Value = b[2];
-                DiceJ4.Value = b[3];
-                DiceJ5.Value = b[4];
-                DiceJ6.Value = b[5];
+                DiceJ1.Value = diceValues[0];
+                DiceJ2.Value = diceValues[1];
+                DiceJ3.Value = diceValues[2];
+                DiceJ4.Value = diceValues[3];
+                DiceJ5.Value = diceValues[4];
+                DiceJ6.Value = diceValues[5];
 
-                NBDiceJ1.Value = d[0];
-                NBDiceJ2.Value = d[1];
-                NBDiceJ3.Value = d[2];
-                NBDiceJ4.Value = d[3];
-                NBDiceJ5.Value = d[4];
-                NBDiceJ6.Value = d[5];    
+                NBDiceJ1.Value = diceCounts[0];
+                NBDiceJ2.Value = diceCounts[1];
+                NBDiceJ3.Value = diceCounts[2];
+                NBDiceJ4.Value = diceCounts[3];
+                NBDiceJ5.Value = diceCounts[4];
+                NBDiceJ6.Value = diceCounts[5];    
             }
 
         }    
@@ -163,19 +163,19 @@ public class HostGameManager : NetworkBehaviour
         if (CurrentTurn.Value == 2)    //phase d ataque
         {
             PlayersGameObejct = GameObject.FindGameObjectsWithTag("Player");//a chaque tours les joueur peuve changer je les re-récupere donc
-            bool b = true;
+            bool allReady = true;
             foreach (GameObject I in PlayersGameObejct)
             {
                 if (I.GetComponent<PlayerNetwork>().NumberOfDice.Value <= 0 || I.GetComponent<PlayerNetwork>().State.Value != 3)       // si tout le monde a reup ses des et en etat de joué
                 {
                     if (I.GetComponent<PlayerNetwork>().NumberOfDice.Value > 0)
                     {
-                        b = false;
+                        allReady = false;
                     }
 
                 }
             }
-            if (b)
+            if (allReady)
             {
                 
                 LaunchYourDiceServerRPC();
@@ -188,8 +188,8 @@ public class HostGameManager : NetworkBehaviour
     {
         ClassicGame.Value = ClassicGame.Value + 1;
         if (ClassicGame.Value >= 5) { ClassicGame.Value = 0; }
-        string[] tempStrings = new string[]{"Classic","Custom rules", "Winner/loser", "All do everithings","Random"};
-        ModeButton.gameObject.GetComponentInChildren<TMP_Text>().text = tempStrings[ClassicGame.Value];
+        string[] modeNames = new string[]{"Classic","Custom rules", "Winner/loser", "All do everithings","Random"};
+        ModeButton.gameObject.GetComponentInChildren<TMP_Text>().text = modeNames[ClassicGame.Value];
     }
     #region RPC server
 
@@ -298,12 +298,12 @@ public class HostGameManager : NetworkBehaviour
     {
         LastRound = Player;
         int i = 0 ;
-        int b = 0;
+        int playersWithDice = 0;
         foreach (GameObject h in PlayersGameObejct)
         {
             if (h.GetComponent<PlayerNetwork>().NumberOfDice.Value > 0)
             {
-                b++;
+                playersWithDice++;
             }
             i++;
         }
@@ -316,7 +316,7 @@ public class HostGameManager : NetworkBehaviour
             RuleRound.Value = 0;
         }
             
-        if (b <= 2&& LoserNBDice <= 0)
+        if (playersWithDice <= 2&& LoserNBDice <= 0)
         {
             Debug.Log("----fin de partie----");
             CurrentTurn.Value = 0 ;

@@ -5,8 +5,8 @@ public class RuleCanvas : MonoBehaviour
     public float OffsetX_ = 2.7f;
     public float ExtraX;
     public float ExtraY;
-    GameObject[] Players;
-    int NumberOfPlayers;
+    GameObject[] Rules;
+    int NumberOfRules;
     bool isScoreMenu;
     public GameManager GM;
     public GameObject[] RuleObject;
@@ -24,10 +24,10 @@ public class RuleCanvas : MonoBehaviour
     }
     void Update()
     {
-        Players = GameObject.FindGameObjectsWithTag("Rule");
+        Rules = GameObject.FindGameObjectsWithTag("Rule");
         int index = 0;
-        NumberOfPlayers = Players.Length;
-        foreach (GameObject GO in Players)
+        NumberOfRules = Rules.Length;
+        foreach (GameObject GO in Rules)
         {
             RecenterWithDelay(GO, index);
             index++;
@@ -45,10 +45,10 @@ public class RuleCanvas : MonoBehaviour
         else
         {
 
-            float newPosPlayerWidth = ((NumberOfPlayers - 1) * OffsetX_) / 2;
+            float newPosRuleWidth = ((NumberOfRules - 1) * OffsetX_) / 2;
 
             float newPosUIWidth = (index) * OffsetX_;
-            Vector3 centerPosition = new Vector3(transform.position.x + newPosUIWidth - newPosPlayerWidth + ExtraX, transform.position.y + ExtraY, 0);
+            Vector3 centerPosition = new Vector3(transform.position.x + newPosUIWidth - newPosRuleWidth + ExtraX, transform.position.y + ExtraY, 0);
 
             GO.transform.position = Vector3.Lerp(GO.transform.position, centerPosition, 10 * Time.deltaTime);
         }
