@@ -438,7 +438,6 @@ public class GameManager : MonoBehaviour
             }
             else
             {
-                int j = int.Parse(dice.ToString()[i].ToString());
                 DiceiRollMenu[i].sprite = SpecialDice[0];
             }
         }
@@ -478,18 +477,6 @@ public class GameManager : MonoBehaviour
     {
        
         CalculateScoreboard();
-        string StringDice = dice.ToString();
-        int[] DiceString = new int[5];
-        int t = 0;
-        foreach (char character in StringDice)
-        {
-            if (MyOwner.GetComponent<PlayerNetwork>().NumberOfDice.Value > t)
-            {
-                DiceString[t] = character - '0';
-            }
-            t++;
-        }
-        t = 0;
         MainXDice.SetInteger("Dice", 1);
 
         if (HostPlayer.GetComponent<HostGameManager>().ClassicGame.Value >= 2)
@@ -990,8 +977,6 @@ public class GameManager : MonoBehaviour
             }
             else
             {
-                char j = dice.ToString()[i];
-                int gg = int.Parse(j.ToString());
                 Dicei[i].sprite = SpecialDice[0];
             }
         }
@@ -1496,7 +1481,6 @@ public class GameManager : MonoBehaviour
             }
             t++;
         }
-        t = 0;
         if (Puzzle[ActualEffectPuzzle - 1] == 1)//re-roll
         {
             MainXDice.Play("diceAnimationIdle");
@@ -2381,7 +2365,6 @@ public class GameManager : MonoBehaviour
             }
             else
             {
-                int j = int.Parse(dice.ToString()[i].ToString());
                 DiceiRollMenu[i].sprite = SpecialDice[0];
             }
         }
@@ -2396,7 +2379,6 @@ public class GameManager : MonoBehaviour
         int[] faceCounts;
         bool havePair;
         bool haveThreeOfKind;
-        int p = 0;
         int t = 0;
         int greatestStraight;
         int Straight;

@@ -297,7 +297,6 @@ public class HostGameManager : NetworkBehaviour
     public void NextRoundByServerRPC(int Player,int LoserNBDice)
     {
         LastRound = Player;
-        int i = 0 ;
         int playersWithDice = 0;
         foreach (GameObject h in PlayersGameObejct)
         {
@@ -305,7 +304,6 @@ public class HostGameManager : NetworkBehaviour
             {
                 playersWithDice++;
             }
-            i++;
         }
         if (LoserNBDice == 1)   // on test le single die du perdent
         {
