@@ -81,7 +81,7 @@ public class dragAndDropCardShop : MonoBehaviour, IBeginDragHandler, IDragHandle
                 GM.CardInHand[0] = PuzzleEffect;
                 PuzzleEffect = 0;
                 GM.MyOwner.GetComponent<PlayerNetwork>().Gold.Value = Value - 10;
-                // Rolls a new shop offer for the item that was just bought.
+                // Shows the bought card in the hand.
                 CA.genere();
             }
             else if (GM.CardInHand[1] == 0)

@@ -81,7 +81,7 @@ public class dragAndDropShop : MonoBehaviour, IBeginDragHandler, IDragHandler, I
                 GM.Puzzle[0] = PuzzleEffect;
                 PuzzleEffect = 0;
                 GM.MyOwner.GetComponent<PlayerNetwork>().Gold.Value = Value - 7;
-                // Fills the shop again with a new offer.
+                // Shows the bought piece among the held pieces.
                 gpp.genere();
             }
             // Sinon Si l'emplacement 2 est disponible
